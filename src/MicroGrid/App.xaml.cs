@@ -1,19 +1,14 @@
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Ink;
-using System.Windows.Media.Animation;
 using Microsoft.Phone.Controls;
 using Microsoft.Phone.Shell;
-using MicroGrid.Resources;
-using Wp7utilities;
 using MicroGrid.sqlce;
 using MicroGrid.Themes;
 using MicroGrid.NetWrorkRequest;
 using Performace;
 using Performance;
 using WelriTix.ElvatecBase;
-using System.Windows.Resources;
 using System.Windows.Navigation;
 
 namespace MicroGrid

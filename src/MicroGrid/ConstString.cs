@@ -1,9 +1,6 @@
 using System;
-using DAL;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Ink;
-using System.Windows.Media.Animation;
 
 namespace MicroGrid
 {

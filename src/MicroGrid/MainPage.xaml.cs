@@ -2,29 +2,21 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Documents;
-using System.Windows.Ink;
 using System.Windows.Input;
-using System.Windows.Media.Animation;
 using System.Windows.Navigation;
 using Microsoft.Phone.Controls;
 using Microsoft.Phone.Shell;
 using MicroGrid.ElvatecBase;
-using System.Windows.Resources;
 using MicroGrid.BaseItem;
 using PhoneInfo;
 using System.ComponentModel;
 using System.Threading;
 using Microsoft.Phone.Info;
 using System.Data.Linq;
-using MicroGrid.BaseService;
-using MicroGrid.LocalData.BaseLocalData;
 using MicroGrid.NetWrorkRequest;
 using PullDwonReflesh.Themes;
-using MicroGrid.Utils;
 using System.IO.IsolatedStorage;
 using Microsoft.Phone.Tasks;
-using MicroGrid.HandleException;
 using Performance;
 using Performace;
 
@@ -191,6 +183,14 @@ namespace MicroGrid
         #endregion
 
         #region 事件处理函数
+        /// <summary>
+        /// The pivot hands the item it shows to CreateTimer; item 0 loads nothing.
+        /// </summary>
+        private void MainPivot_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            CreateTimer(((Pivot)sender).SelectedIndex);
+        }
+
         private void NewList_Tap(object sender, System.Windows.Input.GestureEventArgs e)
         {
 
@@ -357,7 +357,7 @@ namespace MicroGrid
 
         #region //实现数据列表进度更新和加载下一页数据函数
         /// <summary>
-        /// Only horizontal scroll bars found in the list's visual tree are hooked for next-page
+        /// Only vertical scroll bars found in the list's visual tree are hooked for next-page
         /// loading.
         /// </summary>
         private void list_Loaded(object sender, RoutedEventArgs e)
@@ -366,7 +366,7 @@ namespace MicroGrid
             List<System.Windows.Controls.Primitives.ScrollBar> ls = GlobalService.GlobalSeviece.GetVisualChildCollection<System.Windows.Controls.Primitives.ScrollBar>(sender);
             foreach (System.Windows.Controls.Primitives.ScrollBar bar in ls)
             {
-                if (bar.Orientation == System.Windows.Controls.Orientation.Horizontal)
+                if (bar.Orientation == System.Windows.Controls.Orientation.Vertical)
                 {
                     bar.ValueChanged += new RoutedPropertyChangedEventHandler<double>(Scorll_ValueChanged);
                 }
@@ -827,7 +827,7 @@ namespace MicroGrid
             if (isTomstoning)
                 return;
 
-            dayRecommentItem playItem = dayRecommendBase.Items[dayRecommendList.SelectIndex] as dayRecommentItem;
+            dayRecommentItem playItem = dayRecommendList.SelectedItem as dayRecommentItem;
 
             string parameter = "/Page/DetailSoft.xaml?appid="+playItem.AppID;
             NavigationService.Navigate(new System.Uri(parameter, System.UriKind.Relative));

@@ -105,7 +105,7 @@ namespace MicroGrid.ElvatecBase
             url += "&order=0";
             url = url + "&p=" + p.ToString();
             url = url + "&pagesize=" + this.PageSize.ToString();
-            url = url + "&p=" + this.TotalPage.ToString();
+            url = url + "&total=" + this.TotalPage.ToString();
 
             return url;
         }

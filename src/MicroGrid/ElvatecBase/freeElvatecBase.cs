@@ -1,10 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Ink;
-using System.Windows.Media.Animation;
 using Microsoft.Phone.Controls;
-using DAL;
-using Performace.POP;
 
 
 namespace MicroGrid.ElvatecBase

@@ -4,8 +4,6 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
-using System.Windows.Documents;
-using System.Windows.Media.Animation;
 using Microsoft.Phone.Controls;
 using MicroGrid.ElvatecBase.DetailBoutiqueClassify;
 using System.Windows.Threading;

@@ -9,7 +9,6 @@ using Microsoft.Phone.Tasks;
 using Performace;
 using System.Threading;
 using System.Windows.Input;
-using Performance.LayOutPanel;
 using Delay;
 using MicroGrid.ElvatecBase.DetailBoutiqueClassify;
 using MicroGrid.NetWrorkRequest;

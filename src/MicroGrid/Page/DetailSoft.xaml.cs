@@ -4,13 +4,9 @@ using System.Data.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
-using System.Windows.Documents;
-using System.Windows.Ink;
 using System.Windows.Media;
-using System.Windows.Media.Animation;
 using System.Windows.Navigation;
 using Microsoft.Phone.Controls;
-using System.Windows.Resources;
 using System.Threading;
 
 using MicroGrid.GlobalService;
@@ -19,6 +15,7 @@ using Performace;
 
 using MicroGrid.NetWrorkRequest;
 using MicroGrid.ElvatecBase.DetailSoftBase;
+using MicroGrid.BaseItem;
 
 using WelriTix.Page;
 
@@ -555,6 +552,15 @@ namespace MicroGrid.Page
                 _hasPictrueShowOpne = false;
                 _pictrueShowPage = e.Content as PictrueShow;
                 _pictrueShowPage.detaiSoftBase = this.screenshotBase;
+            }
+        }
+
+        // 页面加载后，切换到的页才加载
+        private void pivot_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if (pageLoaded)
+            {
+                CreateFirstTimer(pivot.SelectedIndex);
             }
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
@@ -330,6 +331,34 @@ namespace MicroGrid.Page {
 
         //加载的时候回调
         void LayoutRoot_Loaded(object sender, RoutedEventArgs e) {
+        }
+
+        //页面加载：新页面时转到defualtItem指定的页并加载它；返回时显示Unloaded隐藏的页
+        void SpacialClassify_Loaded(object sender, RoutedEventArgs e) {
+            isTomstoning = false;
+            if (isNewPage) {
+                IDictionary<string, string> dic = NavigationContext.QueryString;
+                if (dic.ContainsKey("defualtItem")) {
+                    panaramaIntex = int.Parse(dic["defualtItem"]);
+                }
+                SpacialClassifyPivot.SelectedIndex = panaramaIntex;
+                CreateFirstTimer(panaramaIntex);
+            } else {
+                installGrid.Visibility = Visibility.Visible;
+                playGrid.Visibility = Visibility.Visible;
+                zuneFreeGrid.Visibility = Visibility.Visible;
+                wellcomeGrid.Visibility = Visibility.Visible;
+                searchGrid.Visibility = Visibility.Visible;
+            }
+            pageLoaded = true;
+        }
+
+        //切换到的页在页面加载后才加载
+        private void SpacialClassifyPivot_SelectionChanged(object sender, SelectionChangedEventArgs e) {
+            if (!pageLoaded) {
+                return;
+            }
+            CreateFirstTimer(SpacialClassifyPivot.SelectedIndex);
         }
         #region 页面的导航事件
         protected override void OnNavigatedTo(NavigationEventArgs e) {

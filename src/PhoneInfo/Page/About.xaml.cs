@@ -1,17 +1,12 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Ink;
-using System.Windows.Media.Animation;
 using System.Windows.Navigation;
 using Microsoft.Phone.Controls;
 
-using Microsoft.Phone;
 
-using System.Windows.Resources;
 using Microsoft.Phone.Shell;
 using Microsoft.Phone.Info;
-using Microsoft.Phone.Marketplace;
 using Microsoft.Phone.Tasks;
 
 namespace PhoneInfo.Page

@@ -3,11 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Ink;
-using System.Windows.Media.Animation;
 using Microsoft.Phone.Controls;
 
-using MicroGrid.Resources;
 using MicroGrid.ElvatecBase;
 using MicroGrid;
 namespace WelriTix.Page
