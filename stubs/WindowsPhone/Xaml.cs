@@ -3,7 +3,6 @@
 // sizes, orientation, attached properties) are skipped.
 using System.Collections;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -183,9 +182,9 @@ namespace System.Windows
             {
                 return new Uri(text, UriKind.RelativeOrAbsolute);
             }
-            if (type == typeof(bool) || type == typeof(int) || type == typeof(double))
+            if (type == typeof(bool))
             {
-                return System.Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
+                return bool.Parse(text);
             }
             return null;
         }
