@@ -184,11 +184,13 @@ namespace MicroGrid
 
         #region 事件处理函数
         /// <summary>
-        /// The pivot hands the item it shows to CreateTimer; item 0 loads nothing.
+        /// The pivot hands CreateTimer the list that the flags say is shown: the games (5 or 4)
+        /// while isdayRcomment or isappClassify is false, else the item itself; item 0 loads nothing.
         /// </summary>
         private void MainPivot_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            CreateTimer(((Pivot)sender).SelectedIndex);
+            int index = ((Pivot)sender).SelectedIndex;
+            CreateTimer(index == 1 && !isdayRcomment ? 5 : index == 3 && !isappClassify ? 4 : index);
         }
 
         private void NewList_Tap(object sender, System.Windows.Input.GestureEventArgs e)

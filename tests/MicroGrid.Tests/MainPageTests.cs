@@ -81,6 +81,9 @@ namespace MicroGrid.Tests
             Do("bar 游戏");
             Shows("1: 消除星星");
             Assert.Contains("app bar: 软件, 玩", Device.Screen());
+            Do("select MainPivot 2");
+            Do("select MainPivot 1");
+            Assert.Contains("1: 消除星星", Shows("app bar: 软件, 玩"));
             Do("tap dayRecommendList 1");
             Shows("page /Page/DetailSoft.xaml?appid=1018");
             Do("back");
@@ -145,6 +148,9 @@ namespace MicroGrid.Tests
             Shows("0: 实用工具");
             Do("bar 游戏");
             Shows("0: 休闲益智");
+            Do("select MainPivot 1");
+            Do("select MainPivot 3");
+            Assert.Contains("0: 休闲益智", Shows("app bar: 软件, 玩"));
             Do("tap appClassifyList 0");
             Shows("page /Page/AppsClassify.xaml?classifyId=4&classifyName=休闲益智");
         }

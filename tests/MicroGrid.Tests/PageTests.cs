@@ -31,6 +31,9 @@ namespace MicroGrid.Tests
             Shows("page /Page/DetailSoft.xaml?appid=1020");
             Do("back");
             Shows("list playList (2 rows)");
+            Do("tap playList 1");
+            Shows("page /Page/DetailSoft.xaml?appid=1020");
+            Do("back");
             Do("bar 关于");
             Shows("page /Page/About.xaml");
             Do("back");

@@ -335,6 +335,12 @@ namespace MicroGrid.Page {
 
         //页面加载：新页面时转到defualtItem指定的页并加载它；返回时显示Unloaded隐藏的页
         void SpacialClassify_Loaded(object sender, RoutedEventArgs e) {
+            // Cleared while isTomstoning is still true, so the same row can be opened again.
+            installList.SelectedIndex = -1;
+            playList.SelectedIndex = -1;
+            zuneFreeList.SelectedIndex = -1;
+            wellcomeList.SelectedIndex = -1;
+            searchList.SelectedIndex = -1;
             isTomstoning = false;
             if (isNewPage) {
                 IDictionary<string, string> dic = NavigationContext.QueryString;
