@@ -123,6 +123,7 @@ namespace MicroGrid
             // is true.
             isTomstoning = false;
             popNumber = 0;
+            waitingPop.IsOpen = false;
 
             // isNewPage is set in OnNavigatedTo for the current navigation; on a back navigation,
             // the data and bindings already exist.
@@ -872,7 +873,7 @@ namespace MicroGrid
 
 
             String targetUri = "/Page/BoutiqueClaasify.xaml?classifyId=" + selectItem.Boutiqueid;
-            targetUri += "&classifyName=" + selectItem.AppName;
+            targetUri += "&classifyName=" + Uri.EscapeDataString(selectItem.AppName);
             targetUri += "&classifyImage=" + selectItem.bigicon;
             NavigationService.Navigate(new System.Uri(targetUri, System.UriKind.Relative));
 
@@ -892,7 +893,7 @@ namespace MicroGrid
             if (selectItem == null)
                 return;
             String targetUri = "/Page/AppsClassify.xaml?classifyId=" + selectItem.ClassifyId;
-            targetUri += "&classifyName=" + selectItem.AppName;
+            targetUri += "&classifyName=" + Uri.EscapeDataString(selectItem.AppName);
             NavigationService.Navigate(new System.Uri(targetUri, System.UriKind.Relative));
         }
 

@@ -77,7 +77,10 @@ namespace MicroGrid.Tests
         {
             Launch();
             Do("select MainPivot 1");
-            Shows("0: 晴雨天气");
+            Do("bar 玩");
+            Shows("[搜索]");
+            Do("back");
+            Assert.DoesNotContain("popup: busy", Shows("0: 晴雨天气"));
             Do("bar 游戏");
             Shows("1: 消除星星");
             Assert.Contains("app bar: 软件, 玩", Device.Screen());
@@ -152,7 +155,7 @@ namespace MicroGrid.Tests
             Do("select MainPivot 3");
             Assert.Contains("0: 休闲益智", Shows("app bar: 软件, 玩"));
             Do("tap appClassifyList 0");
-            Shows("page /Page/AppsClassify.xaml?classifyId=4&classifyName=休闲益智");
+            Shows("pivot appsClassifyPivot: [休闲益智]");
         }
 
         [Fact]

@@ -83,7 +83,11 @@ namespace MicroGrid.Tests
             Do("select MainPivot 2");
             Shows("list BoutiqueList (3 rows)");
             Do("tap BoutiqueList 0");
+            Do("bar 玩");
+            Shows("[精品推荐]");
+            Do("back");
             string screen = Shows("1: 快递查询 | [Button] | [Button]");
+            Assert.DoesNotContain("popup: busy", screen);
             Assert.Contains("pivot boutiqueClassifyPivot: [装机必备]", screen);
             Assert.Contains("image boutique1.jpg", screen);
             Assert.Contains("3: 水果忍者 Fruit", screen);
@@ -111,8 +115,13 @@ namespace MicroGrid.Tests
             Do("back");
             Shows("7: 汇率换算");
             Do("tap dayRecommendList 7");
+            Shows("page /Page/DetailSoft.xaml?appid=1008");
+            Do("wait 700");
+            Do("bar 评论");
+            Shows("page /Page/Comment.xaml?appid=1008");
+            Do("back");
             Shows("text: 汇率换算");
-            Shows("button: 第三方下载");
+            Assert.DoesNotContain("popup: busy", Shows("button: 第三方下载"));
             Assert.Contains("message: 无第三方下载地址！", Do("tap freeButton"));
         }
 

@@ -171,6 +171,8 @@ namespace MicroGrid.Tests
             apps.LastPage = 3;
             Assert.Null(apps.ParseXml(Reply(1, 30, 2, App("c", "appid"))));
             Assert.Equal(new[] { 1, 11, 2 }, new[] { apps.CurrentPage, apps.TotalPage, apps.LastPage });
+            Assert.Null(apps.ParseXml(XDocument.Parse("<elvatec><page total='x' p='1'/></elvatec>")));
+            Assert.Equal(1, apps.LastPage);
             Assert.Null(apps.ParseXml(Reply(0, 1, 1, App("a"))));
             Assert.Equal(1, apps.Result);
         }

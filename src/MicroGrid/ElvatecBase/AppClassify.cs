@@ -93,7 +93,6 @@ namespace MicroGrid.ElvatecBase
             {
                 this.CurrentPage = currentPage;
                 this.TotalPage = totalPage;
-                this.LastPage--;
                 if (this.LastPage > 0)
                     this.LastPage--;
                 return null;

@@ -90,7 +90,7 @@ namespace MicroGrid.ElvatecBase
                 // whether more pages remain.
                 return resultList;
             }
-            catch (Exception) { this.CurrentPage = _oldCurrentPage; this.TotalPage = _oldTotalPage; this.LastPage -= 1; if (this.LastPage > 0) this.LastPage -= 1; return null; }
+            catch (Exception) { this.CurrentPage = _oldCurrentPage; this.TotalPage = _oldTotalPage; if (this.LastPage > 0) this.LastPage -= 1; return null; }
         }
 
 

@@ -107,11 +107,9 @@ namespace MicroGrid.ElvatecBase
             }
             catch (Exception e)
             {
-                // Here LastPage drops by one unconditionally and by one more while still positive:
-                // 3 becomes 1, and 0 becomes -1.
+                // Here LastPage steps back by one while still positive: 3 becomes 2, and 0 stays 0.
                 CurrentPage = lastTotal;
                 TotalPage = lastCurrent;
-                this.LastPage--;
                 if (LastPage > 0)
                 {
                     this.LastPage--;

@@ -107,8 +107,7 @@ namespace MicroGrid.ElvatecBase
             {
                 CurrentPage = lastTotal;
                 TotalPage = lastCurrent;
-                // LastPage drops by one unconditionally and by one more while still positive.
-                this.LastPage--;
+                // LastPage steps back by one while still positive.
                 if (LastPage > 0)
                 {
                     this.LastPage--;

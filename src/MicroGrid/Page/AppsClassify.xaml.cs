@@ -55,6 +55,7 @@ namespace MicroGrid.Page
         void AppsClassify_Loaded(object sender, RoutedEventArgs e)
         {
             appsList.SelectIndex = -1;
+            waitingPop.IsOpen = false;
             isTomstoning = true;
             if (isNewPage)
             {

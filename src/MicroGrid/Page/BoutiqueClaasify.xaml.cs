@@ -55,6 +55,7 @@ namespace MicroGrid.Page
         void BoutiqueClaasify_Loaded(object sender, RoutedEventArgs e)
         {
             popNumber = 0;
+            waitingPop.IsOpen = false;
             boutiqueList.SelectedIndex = -1;
             isTomstoning = false;
             if (isNewPage)
@@ -188,8 +189,8 @@ namespace MicroGrid.Page
             base.OnNavigatedFrom(e);
             if (e.NavigationMode == NavigationMode.New)
             {
-                // The marketplace flag is cleared only when leaving by a new navigation; until
-                // then the two buttons ignore taps.
+                // A button that opened a task leaves the page by a new navigation, which clears
+                // the marketplace flag; until then the two buttons ignore taps.
                 isMarketplaceShow = false;
                 isNewPage = true;
             }
@@ -265,7 +266,8 @@ namespace MicroGrid.Page
             {
                 return;
             }
-            // The flag is set before the Tag is checked and is cleared only in OnNavigatedFrom.
+            // The flag is set before the Tag is checked; it is cleared in OnNavigatedFrom, or at
+            // once when nothing is opened.
             isMarketplaceShow = true;
             Button btn = sender as Button;
             if (btn != null)
@@ -275,8 +277,10 @@ namespace MicroGrid.Page
                 {
                     WebBrowserTask webBrowser = new WebBrowserTask { Uri = new Uri(zuneUri, UriKind.Absolute) };
                     webBrowser.Show();
+                    return;
                 }
             }
+            isMarketplaceShow = false;
         }
 
         private void Button_Click_1(object sender, RoutedEventArgs e)
@@ -299,6 +303,7 @@ namespace MicroGrid.Page
                     return;
                 }
             }
+            isMarketplaceShow = false;
             MessageBox.Show("zuneID有错误！");
         }
 

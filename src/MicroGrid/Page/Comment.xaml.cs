@@ -1,4 +1,3 @@
-using System;
 using System.Windows;
 using Microsoft.Phone.Controls;
 using Performace;
@@ -22,7 +21,7 @@ namespace MicroGrid.Page
         {
             commentBase = new CommentResult();
             commentBase.AppId = NavigationContext.QueryString["appid"];
-            commentBase.RplContent = Uri.EscapeDataString(commentText.Text);
+            commentBase.RplContent = commentText.Text;
 
             sendButton.IsEnabled = false;
             waitingPop.IsOpen = true;

@@ -78,6 +78,7 @@ namespace MicroGrid.Page
             this.pageLoaded = true;
             this.isTomstoning = true;
             this.popNumber = 0;
+            this.waitingPop.IsOpen = false;
 
             // isNewPage is true only on arrival by a New navigation. So the first load reads appid
             // and starts loading, while a return from another page reloads nothing except comments

@@ -295,6 +295,7 @@ namespace MicroGrid.Page {
                 return;
             }
             searchList.Visibility = Visibility.Visible;
+            searchResult.Visibility = Visibility.Collapsed;
             // The first search creates and binds the base with type 1. Later searches keep the
             // same base and binding, change Keywords and request with type 3.
             if (searchBase == null) {

@@ -57,7 +57,6 @@ namespace MicroGrid.ElvatecBase.Comment
             {
                 this.CurrentPage = currentpage;
                 this.TotalPage = totalpage;
-                this.LastPage--;
                 this.Result = -2;
                 if (this.LastPage > 0)
                 {
@@ -71,7 +70,7 @@ namespace MicroGrid.ElvatecBase.Comment
             string url = ConstString.GetFullString(PageType.Main_URL);
             url += "&type=10";
             url += "&appid=" + AppId;
-            url += "&rlycontent=" + RplContent;
+            url += "&rlycontent=" + Uri.EscapeDataString(RplContent);
             return url;
 
         }

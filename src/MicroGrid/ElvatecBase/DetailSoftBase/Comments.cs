@@ -115,7 +115,7 @@ namespace MicroGrid.ElvatecBase.DetailSoftBase
                 
                 return resultList;
             }
-            catch (Exception) { this.CurrentPage = _oldCurrentPage; this.TotalPage = _oldTotalPage; this.LastPage -= 1; if (this.LastPage > 0) this.LastPage -= 1; return null; }
+            catch (Exception) { this.CurrentPage = _oldCurrentPage; this.TotalPage = _oldTotalPage; if (this.LastPage > 0) this.LastPage -= 1; return null; }
         }
 
         public override string GetDownUrl(int p, string key)

@@ -144,7 +144,6 @@ namespace MicroGrid.ElvatecBase.DetailSoftBase
                 // Puts back the paging values read before parsing.
                 CurrentPage = currP;
                 TotalPage = total;
-                LastPage -= 1;
                 if (LastPage > 0)
                 {
                     LastPage -= 1;

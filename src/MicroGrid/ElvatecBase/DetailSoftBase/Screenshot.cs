@@ -107,7 +107,6 @@ namespace MicroGrid.ElvatecBase.DetailSoftBase
             {
                 CurrentPage = currP;
                 TotalPage = total;
-                LastPage -= 1;
                 if (LastPage > 0)
                 {
                     LastPage -= 1;
