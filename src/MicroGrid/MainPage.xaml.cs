@@ -116,9 +116,9 @@ namespace MicroGrid
             // The selection resets run while isTomstoning is still true, so the SelectionChanged
             // handlers return early instead of navigating. Clearing the selection also lets the
             // same entry raise SelectionChanged again when tapped later.
-            dayRecommendList.SelectIndex = -1;
+            dayRecommendList.SelectedIndex = -1;
             BoutiqueList.SelectedIndex = -1;
-            appClassifyList.SelectIndex = -1;
+            appClassifyList.SelectedIndex = -1;
             // This must come before openPop below, because openPop does nothing while isTomstoning
             // is true.
             isTomstoning = false;

@@ -54,7 +54,7 @@ namespace MicroGrid.Page
         /// <param name="e"></param>
         void AppsClassify_Loaded(object sender, RoutedEventArgs e)
         {
-            appsList.SelectIndex = -1;
+            appsList.SelectedIndex = -1;
             waitingPop.IsOpen = false;
             isTomstoning = true;
             if (isNewPage)

@@ -427,17 +427,17 @@ namespace MicroGrid.Page {
 
         //分类的单个选择事件
         private void installList_SelectionChanged(object sender, SelectionChangedEventArgs e) {
-            // Selections are ignored while isTomstoning is true. A SelectIndex below 0 means
+            // Selections are ignored while isTomstoning is true. A SelectedIndex below 0 means
             // nothing is selected.
             if (isTomstoning) {
                 return;
             }
-            if (installList.SelectIndex < 0) {
+            if (installList.SelectedIndex < 0) {
                 return;
             }
-            // SelectIndex indexes installBase.Items, which is the collection the list is bound to
+            // SelectedIndex indexes installBase.Items, which is the collection the list is bound to
             // through the DataContext set in CreateTimer.
-            dayRecommentItem objecc = installBase.Items[installList.SelectIndex] as dayRecommentItem;
+            dayRecommentItem objecc = installBase.Items[installList.SelectedIndex] as dayRecommentItem;
             // The detail page receives the chosen app through the appid query string.
             string url = @"/Page/DetailSoft.xaml?appid=" + objecc.AppID.ToString();
             NavigationService.Navigate(new Uri(url, UriKind.Relative));
@@ -448,10 +448,10 @@ namespace MicroGrid.Page {
             if (isTomstoning) {
                 return;
             }
-            if (playList.SelectIndex < 0) {
+            if (playList.SelectedIndex < 0) {
                 return;
             }
-            dayRecommentItem objecc = playBase.Items[playList.SelectIndex] as dayRecommentItem;
+            dayRecommentItem objecc = playBase.Items[playList.SelectedIndex] as dayRecommentItem;
             string url = @"/Page/DetailSoft.xaml?appid=" + objecc.AppID.ToString();
             NavigationService.Navigate(new Uri(url, UriKind.Relative));
         }
@@ -461,10 +461,10 @@ namespace MicroGrid.Page {
             if (isTomstoning) {
                 return;
             }
-            if (zuneFreeList.SelectIndex < 0) {
+            if (zuneFreeList.SelectedIndex < 0) {
                 return;
             }
-            dayRecommentItem objecc = freeRaltanorBase.Items[zuneFreeList.SelectIndex] as dayRecommentItem;
+            dayRecommentItem objecc = freeRaltanorBase.Items[zuneFreeList.SelectedIndex] as dayRecommentItem;
             string url = @"/Page/DetailSoft.xaml?appid=" + objecc.AppID.ToString();
             NavigationService.Navigate(new Uri(url, UriKind.Relative));
         }
@@ -474,10 +474,10 @@ namespace MicroGrid.Page {
             if (isTomstoning) {
                 return;
             }
-            if (wellcomeList.SelectIndex < 0) {
+            if (wellcomeList.SelectedIndex < 0) {
                 return;
             }
-            dayRecommentItem objecc = wellcomeBase.Items[wellcomeList.SelectIndex] as dayRecommentItem;
+            dayRecommentItem objecc = wellcomeBase.Items[wellcomeList.SelectedIndex] as dayRecommentItem;
             string url = @"/Page/DetailSoft.xaml?appid=" + objecc.AppID.ToString();
             NavigationService.Navigate(new Uri(url, UriKind.Relative));
         }

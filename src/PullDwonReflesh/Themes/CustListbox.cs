@@ -25,15 +25,6 @@ namespace PullDwonReflesh.Themes
 
         public bool IsRefreshing { get; set; }
 
-        /// <summary>
-        /// The SelectedIndex, under the name that the pages use.
-        /// </summary>
-        public int SelectIndex
-        {
-            get { return SelectedIndex; }
-            set { SelectedIndex = value; }
-        }
-
         private void CustListbox_ManipulationStarted(object sender, ManipulationStartedEventArgs e)
         {
             ScrollViewer viewer = this.GetLogicalChildrenBreadthFirst().OfType<ScrollViewer>().FirstOrDefault();
