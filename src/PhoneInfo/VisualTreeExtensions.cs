@@ -19,19 +19,19 @@ namespace PhoneInfo
         {
             // Seeded with the parent's direct children only, so the parent itself is never
             // yielded; non-FrameworkElement nodes are dropped along with everything beneath them.
-            var spriteInfoFetch = new Queue<FrameworkElement>(
+            var queue = new Queue<FrameworkElement>(
                 GetVisualChildren(parent).OfType<FrameworkElement>());
 
-            while (spriteInfoFetch.Count > 0)
+            while (queue.Count > 0)
             {
-                FrameworkElement element = spriteInfoFetch.Dequeue();
+                FrameworkElement element = queue.Dequeue();
                 // Each element is yielded before its children are queued, so a caller that stops
                 // early never walks the deeper levels.
                 yield return element;
 
                 foreach (FrameworkElement visualChild in
                     GetVisualChildren(element).OfType<FrameworkElement>())
-                    spriteInfoFetch.Enqueue(visualChild);
+                    queue.Enqueue(visualChild);
             }
         }
     }

@@ -10,10 +10,9 @@ namespace MicroGrid.ElvatecBase
         //从service进行初始化数据
         public override List<object> ParseXml(XDocument xdoc)
         {
-            // lastTotal holds CurrentPage and lastCurrent holds TotalPage; the failure paths
-            // assign them crosswise, so each property gets its own old value back.
-            int lastTotal = CurrentPage;
-            int lastCurrent = TotalPage;
+            // The failure paths give both properties their old values back.
+            int lastCurrent = CurrentPage;
+            int lastTotal = TotalPage;
             int resultCode;
             try
             {
@@ -80,8 +79,8 @@ namespace MicroGrid.ElvatecBase
                     {
                         // A missing element or an unparsable grade drops the whole page and
                         // restores both counters.
-                        CurrentPage = lastTotal;
-                        TotalPage = lastCurrent;
+                        CurrentPage = lastCurrent;
+                        TotalPage = lastTotal;
                         if (LastPage > 0)
                         {
                             this.LastPage--;
@@ -108,8 +107,8 @@ namespace MicroGrid.ElvatecBase
             catch (Exception e)
             {
                 // Here LastPage steps back by one while still positive: 3 becomes 2, and 0 stays 0.
-                CurrentPage = lastTotal;
-                TotalPage = lastCurrent;
+                CurrentPage = lastCurrent;
+                TotalPage = lastTotal;
                 if (LastPage > 0)
                 {
                     this.LastPage--;

@@ -14,10 +14,9 @@ namespace MicroGrid.ElvatecBase
         public override List<object> ParseXml(XDocument xdoc)
         {
 
-            // lastTotal holds CurrentPage and lastCurrent holds TotalPage; the failure paths
-            // assign them crosswise, so each property gets its own value back.
-            int lastTotal = CurrentPage;
-            int lastCurrent = TotalPage;
+            // The failure paths give both properties their old values back.
+            int lastCurrent = CurrentPage;
+            int lastTotal = TotalPage;
             int resultCode;
             try
             {
@@ -78,8 +77,8 @@ namespace MicroGrid.ElvatecBase
                     catch (Exception ex)
                     {
                         // One bad topic drops the whole page and restores both counters.
-                        CurrentPage = lastTotal;
-                        TotalPage = lastCurrent;
+                        CurrentPage = lastCurrent;
+                        TotalPage = lastTotal;
                         if (LastPage > 0)
                         {
                             this.LastPage--;
@@ -105,8 +104,8 @@ namespace MicroGrid.ElvatecBase
             }
             catch (Exception e)
             {
-                CurrentPage = lastTotal;
-                TotalPage = lastCurrent;
+                CurrentPage = lastCurrent;
+                TotalPage = lastTotal;
                 // LastPage steps back by one while still positive.
                 if (LastPage > 0)
                 {

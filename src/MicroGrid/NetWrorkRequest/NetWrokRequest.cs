@@ -567,10 +567,10 @@ namespace MicroGrid.NetWrorkRequest
             }
              // Looks the cache up by the page-1 URL, so it only finds what a download of that URL
              // stored.
-             String url123 = viewBase.GetDownUrl(1,"");
-            if (url123 != null && url123.Length > 0)
+             String url = viewBase.GetDownUrl(1,"");
+            if (url != null && url.Length > 0)
             {
-                using (Stream stream = LowProfileXmlLoader.LoadCachedImage(new Uri(url123, UriKind.Absolute)))
+                using (Stream stream = LowProfileXmlLoader.LoadCachedImage(new Uri(url, UriKind.Absolute)))
                 {
  
                     if (stream != null && stream.Length > 0)

@@ -25,7 +25,7 @@ namespace MicroGrid.Page {
         installElvatecBase installBase;//分类的基类
         PlayBase playBase;
         wellcomeElvatecBase wellcomeBase;
-        freeElvatecBase freeRaltanorBase;
+        freeElvatecBase freeBase;
         searchElvatecBase searchBase;
         int popNumber = 0;
 
@@ -196,10 +196,10 @@ namespace MicroGrid.Page {
                     }
                     break;
                 case 2:
-                    if (freeRaltanorBase == null) {
-                        freeRaltanorBase = new freeElvatecBase();
-                        zuneFreeGrid.DataContext = freeRaltanorBase;
-                        localStartDownload(freeRaltanorBase, 1, zuneFreeeHandleException, 1);
+                    if (freeBase == null) {
+                        freeBase = new freeElvatecBase();
+                        zuneFreeGrid.DataContext = freeBase;
+                        localStartDownload(freeBase, 1, zuneFreeeHandleException, 1);
                     }
                     break;
                 case 3:
@@ -437,9 +437,9 @@ namespace MicroGrid.Page {
             }
             // SelectedIndex indexes installBase.Items, which is the collection the list is bound to
             // through the DataContext set in CreateTimer.
-            dayRecommentItem objecc = installBase.Items[installList.SelectedIndex] as dayRecommentItem;
+            dayRecommentItem selectedItem = installBase.Items[installList.SelectedIndex] as dayRecommentItem;
             // The detail page receives the chosen app through the appid query string.
-            string url = @"/Page/DetailSoft.xaml?appid=" + objecc.AppID.ToString();
+            string url = @"/Page/DetailSoft.xaml?appid=" + selectedItem.AppID.ToString();
             NavigationService.Navigate(new Uri(url, UriKind.Relative));
         }
 
@@ -451,8 +451,8 @@ namespace MicroGrid.Page {
             if (playList.SelectedIndex < 0) {
                 return;
             }
-            dayRecommentItem objecc = playBase.Items[playList.SelectedIndex] as dayRecommentItem;
-            string url = @"/Page/DetailSoft.xaml?appid=" + objecc.AppID.ToString();
+            dayRecommentItem selectedItem = playBase.Items[playList.SelectedIndex] as dayRecommentItem;
+            string url = @"/Page/DetailSoft.xaml?appid=" + selectedItem.AppID.ToString();
             NavigationService.Navigate(new Uri(url, UriKind.Relative));
         }
 
@@ -464,8 +464,8 @@ namespace MicroGrid.Page {
             if (zuneFreeList.SelectedIndex < 0) {
                 return;
             }
-            dayRecommentItem objecc = freeRaltanorBase.Items[zuneFreeList.SelectedIndex] as dayRecommentItem;
-            string url = @"/Page/DetailSoft.xaml?appid=" + objecc.AppID.ToString();
+            dayRecommentItem selectedItem = freeBase.Items[zuneFreeList.SelectedIndex] as dayRecommentItem;
+            string url = @"/Page/DetailSoft.xaml?appid=" + selectedItem.AppID.ToString();
             NavigationService.Navigate(new Uri(url, UriKind.Relative));
         }
 
@@ -477,8 +477,8 @@ namespace MicroGrid.Page {
             if (wellcomeList.SelectedIndex < 0) {
                 return;
             }
-            dayRecommentItem objecc = wellcomeBase.Items[wellcomeList.SelectedIndex] as dayRecommentItem;
-            string url = @"/Page/DetailSoft.xaml?appid=" + objecc.AppID.ToString();
+            dayRecommentItem selectedItem = wellcomeBase.Items[wellcomeList.SelectedIndex] as dayRecommentItem;
+            string url = @"/Page/DetailSoft.xaml?appid=" + selectedItem.AppID.ToString();
             NavigationService.Navigate(new Uri(url, UriKind.Relative));
         }
 
@@ -489,11 +489,11 @@ namespace MicroGrid.Page {
             }
             // The search list is read through SelectedItem, so a cleared selection, or an item
             // that is not a dayRecommentItem, gives null and is skipped.
-            dayRecommentItem objecc = searchList.SelectedItem as dayRecommentItem;
-            if (objecc == null) {
+            dayRecommentItem selectedItem = searchList.SelectedItem as dayRecommentItem;
+            if (selectedItem == null) {
                 return;
             }
-            string url = @"/Page/DetailSoft.xaml?appid=" + objecc.AppID.ToString();
+            string url = @"/Page/DetailSoft.xaml?appid=" + selectedItem.AppID.ToString();
             NavigationService.Navigate(new Uri(url, UriKind.Relative));
         }
     }

@@ -18,8 +18,8 @@ namespace MicroGrid.ElvatecBase.DetailBoutiqueClassify
         public override List<object> ParseXml(XDocument xdoc)
         {
 
-            int lastTotal = CurrentPage;
-            int lastCurrent = TotalPage;
+            int lastCurrent = CurrentPage;
+            int lastTotal = TotalPage;
             int resultCode;
             try
             {
@@ -106,8 +106,8 @@ namespace MicroGrid.ElvatecBase.DetailBoutiqueClassify
             {
                 // A failure outside a single topic, such as a bad page attribute, still drops the
                 // whole page and restores both counters.
-                CurrentPage = lastTotal;
-                TotalPage = lastCurrent;
+                CurrentPage = lastCurrent;
+                TotalPage = lastTotal;
                 // LastPage steps back by one while still positive.
                 if (LastPage > 0)
                 {

@@ -55,11 +55,11 @@ namespace MicroGrid.ElvatecBase.DetailSoftBase
 
                 }
 
-                foreach (XElement topic in xdoc.Element("elvatec").Descendants("page"))
+                foreach (XElement page in xdoc.Element("elvatec").Descendants("page"))
                 {
                     // If several page elements exist, the last one wins.
-                    TotalPage = Int32.Parse(topic.Attribute("total").Value);
-                    CurrentPage = Int32.Parse(topic.Attribute("p").Value);
+                    TotalPage = Int32.Parse(page.Attribute("total").Value);
+                    CurrentPage = Int32.Parse(page.Attribute("p").Value);
                 }
                 AutoResetEvent WaitUiThread = new AutoResetEvent(false);
                 foreach (XElement detailSoft in xdoc.Element("elvatec").Descendants("topic"))
