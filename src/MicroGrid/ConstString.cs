@@ -78,12 +78,6 @@ namespace MicroGrid
                 default:
                     break;
             }
-
-
-            if (result == null)
-            {
-                return null;
-            }
             return result;
         }
     }

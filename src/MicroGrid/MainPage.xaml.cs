@@ -211,8 +211,7 @@ namespace MicroGrid
         {
 
 
-            ReturenStorage aResult = resultobj as ReturenStorage;
-            int resultcode = aResult.Result;
+            int resultcode = resultobj.Result;
             if (resultcode < 0)
                 System.Windows.Deployment.Current.Dispatcher.BeginInvoke(() =>
                 {
@@ -241,9 +240,7 @@ namespace MicroGrid
         {
             
 
-            ReturenStorage aResult = resultobj as ReturenStorage;
-
-            int resultcode = aResult.Result;
+            int resultcode = resultobj.Result;
 
 
             if (resultcode < 0)
@@ -281,9 +278,7 @@ namespace MicroGrid
         {
 
 
-            ReturenStorage aResult = resultobj as ReturenStorage;
-
-            int resultcode = aResult.Result;
+            int resultcode = resultobj.Result;
 
 
             if (resultcode < 0)
@@ -319,8 +314,7 @@ namespace MicroGrid
         private void AppClassifyHandleException(ReturenStorage resultobj)
         {
 
-            ReturenStorage aResult = resultobj as ReturenStorage;
-            int resultcode = aResult.Result;
+            int resultcode = resultobj.Result;
 
             if (resultcode < 0)
                 System.Windows.Deployment.Current.Dispatcher.BeginInvoke(() =>
@@ -334,8 +328,7 @@ namespace MicroGrid
         private void AppClassifyPlayHandleException(ReturenStorage resultobj)
         {
 
-            ReturenStorage aResult = resultobj as ReturenStorage;
-            int resultcode = aResult.Result;
+            int resultcode = resultobj.Result;
 
 
             if (resultcode < 0)
@@ -598,7 +591,7 @@ namespace MicroGrid
             if (adsCheckTouchChangeTimer == null)
                 adsCheckTouchChangeTimer = new System.Threading.Timer((a) =>
                 {
-                    currentouchTime = NetWrokRequest.GetTimestamp(); ;
+                    currentouchTime = NetWrokRequest.GetTimestamp();
                     if ((currentouchTime - lastTouchTime) > (500*10) && adsChangeTimer == null)
                     {
 

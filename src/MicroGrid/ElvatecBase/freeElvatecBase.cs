@@ -21,7 +21,7 @@ namespace MicroGrid.ElvatecBase
             result += "&pagesize=" + this.PageSize.ToString();
             result += "&total=" + this.TotalPage.ToString();
             result += "&order=1";
-            return (result);
+            return result;
         }
 
         #region Override

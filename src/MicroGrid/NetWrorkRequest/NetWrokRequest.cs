@@ -126,7 +126,7 @@ namespace MicroGrid.NetWrorkRequest
                 }
                 for (int i = 0; i < Lists.Count; i++)
                 {
-                    viewBase.Items.Add(((ElvatecBaseItem)Lists[i]));
+                    viewBase.Items.Add((ElvatecBaseItem)Lists[i]);
                 }
                 viewBase.Result = 2;
                 WaitUiThread.Set();
@@ -165,7 +165,7 @@ namespace MicroGrid.NetWrorkRequest
                 {
                     for (int i = 0; i < Lists.Count; i++)
                     {
-                        viewBase.Items.Add(((ElvatecBaseItem)Lists[i]));
+                        viewBase.Items.Add((ElvatecBaseItem)Lists[i]);
                     }
                     viewBase.Result = 2;
                     WaitUiThread.Set();
@@ -184,7 +184,7 @@ namespace MicroGrid.NetWrorkRequest
                     // [A,B,C,D] and new [A,X,C] give [A,X,C], and D is removed below.
                     for (i = 0, j = 0; j < Lists.Count; i++, j++)
                     {
-                        if ((i < viewBase.Items.Count))
+                        if (i < viewBase.Items.Count)
                         {
                             if (viewBase.Items[i].Infoid != ((ElvatecBaseItem)Lists[i]).Infoid)
                             {
@@ -198,7 +198,7 @@ namespace MicroGrid.NetWrorkRequest
                         }
                         else
                         {
-                            viewBase.Items.Add(((ElvatecBaseItem)Lists[i]));
+                            viewBase.Items.Add((ElvatecBaseItem)Lists[i]);
                         }
                     }
                     // RemoveAt at a fixed index shrinks the list until Count equals k. With 5 rows
@@ -246,7 +246,7 @@ namespace MicroGrid.NetWrorkRequest
                 {
                     for (int i = 0; i < Lists.Count; i++)
                     {
-                        viewBase.Items.Add(((ElvatecBaseItem)Lists[i]));
+                        viewBase.Items.Add((ElvatecBaseItem)Lists[i]);
                     }
                     viewBase.Result = 2;
                     WaitUiThread.Set();
@@ -262,7 +262,7 @@ namespace MicroGrid.NetWrorkRequest
                     int j;
                     for (i = 0, j = 0; j < Lists.Count; i++, j++)
                     {
-                        if ((i < viewBase.Items.Count))
+                        if (i < viewBase.Items.Count)
                         {
                             if (viewBase.Items[i].Infoid != ((ElvatecBaseItem)Lists[i]).Infoid)
                             {
@@ -276,7 +276,7 @@ namespace MicroGrid.NetWrorkRequest
                         }
                         else
                         {
-                            viewBase.Items.Add(((ElvatecBaseItem)Lists[i]));
+                            viewBase.Items.Add((ElvatecBaseItem)Lists[i]);
                         }
                     }
                     if (i < viewBase.Items.Count)
@@ -323,7 +323,7 @@ namespace MicroGrid.NetWrorkRequest
                 {
                     for (int i = 0; i < Lists.Count; i++)
                     {
-                        viewBase.Items.Add(((ElvatecBaseItem)Lists[i]));
+                        viewBase.Items.Add((ElvatecBaseItem)Lists[i]);
                     }
                     WaitUiThread.Set();
                 });
@@ -354,7 +354,7 @@ namespace MicroGrid.NetWrorkRequest
             {
                 return -2;
             }
-            ElvatecBase<ElvatecBaseItem> Items = (scrollBar).DataContext as ElvatecBase<ElvatecBaseItem>;
+            ElvatecBase<ElvatecBaseItem> Items = scrollBar.DataContext as ElvatecBase<ElvatecBaseItem>;
             if (Items == null)
             {
                 return -3;
@@ -383,7 +383,7 @@ namespace MicroGrid.NetWrorkRequest
                         // TotalPage is compared against an item count. With page 2, PageSize 20
                         // and TotalPage 45, 40 < 45 loads page 3; with TotalPage 40 it stops.
                         // LastPage is already set, so later scrolls return -6.
-                        if ((Items.CurrentPage) * Items.PageSize < Items.TotalPage)
+                        if (Items.CurrentPage * Items.PageSize < Items.TotalPage)
                         {
                             // DoWork only sleeps. RunWorkerCompleted is raised back on the thread
                             // that started the worker, so the download is queued from there one
@@ -429,7 +429,7 @@ namespace MicroGrid.NetWrorkRequest
             {
                 return -2;
             }
-            ElvatecBase<ElvatecBaseItem> Items = (cls).DataContext as ElvatecBase<ElvatecBaseItem>;
+            ElvatecBase<ElvatecBaseItem> Items = cls.DataContext as ElvatecBase<ElvatecBaseItem>;
             if (Items == null)
             {
                 return -3;
@@ -461,9 +461,7 @@ namespace MicroGrid.NetWrorkRequest
         public static void addNextPageResult(ReturenStorage resultobj)
         {
 
-            ReturenStorage ddd = resultobj;
-
-            int Result = ddd.Result;
+            int Result = resultobj.Result;
             // Only negative results show a toast. Zero and positive results are silent.
             if (Result < 0)
             {

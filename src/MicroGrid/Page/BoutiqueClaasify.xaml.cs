@@ -99,8 +99,7 @@ namespace MicroGrid.Page
         }      
         void HandleException(ReturenStorage resultobj)
         {
-            ReturenStorage state = resultobj;
-            int result = state.Result;
+            int result = resultobj.Result;
             // A negative Result swaps the list for the empty-result canvas; the popup count is
             // released in both cases.
             if (result < 0)
@@ -150,7 +149,7 @@ namespace MicroGrid.Page
         //处理下拉刷新
         private void list_Loaded(object sender, RoutedEventArgs e)
         {
-            List<System.Windows.Controls.Primitives.ScrollBar> scrollBars = MicroGrid.GlobalService.GlobalSeviece.GetVisualChildCollection<System.Windows.Controls.Primitives.ScrollBar>(sender); ;
+            List<System.Windows.Controls.Primitives.ScrollBar> scrollBars = MicroGrid.GlobalService.GlobalSeviece.GetVisualChildCollection<System.Windows.Controls.Primitives.ScrollBar>(sender);
             foreach (System.Windows.Controls.Primitives.ScrollBar sc in scrollBars)
             {
                 // Only the vertical scroll bar drives next-page loading.
@@ -272,10 +271,10 @@ namespace MicroGrid.Page
             Button btn = sender as Button;
             if (btn != null)
             {
-                string zuneUri = btn.Tag as string;
-                if (zuneUri != null && zuneUri.Length != 0)
+                string localUrl = btn.Tag as string;
+                if (localUrl != null && localUrl.Length != 0)
                 {
-                    WebBrowserTask webBrowser = new WebBrowserTask { Uri = new Uri(zuneUri, UriKind.Absolute) };
+                    WebBrowserTask webBrowser = new WebBrowserTask { Uri = new Uri(localUrl, UriKind.Absolute) };
                     webBrowser.Show();
                     return;
                 }
@@ -298,8 +297,8 @@ namespace MicroGrid.Page
                 // 8-4-4-4-12; anything else shows the error message.
                 if (zuneUri != null && zuneUri.Length != 0 && zuneUri.Length == 36 && zuneUri.Substring(8, 1) == "-")
                 {
-                    MarketplaceDetailTask webBrowser = new MarketplaceDetailTask { ContentIdentifier = zuneUri, ContentType = MarketplaceContentType.Applications };
-                    webBrowser.Show();
+                    MarketplaceDetailTask marketplaceDetailTask = new MarketplaceDetailTask { ContentIdentifier = zuneUri, ContentType = MarketplaceContentType.Applications };
+                    marketplaceDetailTask.Show();
                     return;
                 }
             }

@@ -161,9 +161,7 @@ namespace MicroGrid.Page
         // 对应的下载线程异常后的处理方式
         private void detailSoftHandleException(ReturenStorage resultobj)
         {
-            ReturenStorage result = resultobj;
-
-            int re = result.Result;
+            int re = resultobj.Result;
             // A negative result shows the error panel in place of the content. Any other value
             // shows the content.
             if (re < 0)
@@ -202,9 +200,7 @@ namespace MicroGrid.Page
         // 对应的下载线程异常后的处理方式
         private void screenshotHandleException(ReturenStorage resultobj)
         {
-            ReturenStorage result = resultobj;
-
-            int re = result.Result;
+            int re = resultobj.Result;
             if (re < 0)
             {
                 Deployment.Current.Dispatcher.BeginInvoke(() =>
@@ -235,9 +231,7 @@ namespace MicroGrid.Page
 
         private void commentHandleException(ReturenStorage resultobj)
         {
-            ReturenStorage result = resultobj;
-
-            int re = result.Result;
+            int re = resultobj.Result;
             if (re < 0)
             {
                 Deployment.Current.Dispatcher.BeginInvoke(() =>

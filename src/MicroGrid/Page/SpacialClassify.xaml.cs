@@ -84,7 +84,6 @@ namespace MicroGrid.Page {
         #region 异常处理返回
         //处理分类返回结果
         private void installHandleException(ReturenStorage resultobj) {
-            var rs = resultobj;
             // A negative Result marks a failed load, and the list is swapped for the result text.
             // shutPop runs on both paths to balance the openPop from localStartDownload.
             if (resultobj.Result < 0) {
@@ -100,7 +99,6 @@ namespace MicroGrid.Page {
 
         //处理专题返回结果
         private void playHandleException(ReturenStorage resultobj) {
-            var rs = resultobj;
             if (resultobj.Result < 0) {
                 Deployment.Current.Dispatcher.BeginInvoke(() => {
                     playList.Visibility = Visibility.Collapsed;
@@ -114,7 +112,6 @@ namespace MicroGrid.Page {
 
         //处理精品推荐的返回结果
         private void wellcomeHandleException(ReturenStorage resultobj) {
-            var rs = resultobj;
             if (resultobj.Result < 0) {
                 Deployment.Current.Dispatcher.BeginInvoke(() => {
                     wellcomeList.Visibility = Visibility.Collapsed;
@@ -128,7 +125,6 @@ namespace MicroGrid.Page {
 
         //处理免费软件返回结果
         private void zuneFreeeHandleException(ReturenStorage resultobj) {
-            var rs = resultobj;
             if (resultobj.Result < 0) {
                 Deployment.Current.Dispatcher.BeginInvoke(() => {
                     zuneFreeList.Visibility = Visibility.Collapsed;
@@ -142,7 +138,6 @@ namespace MicroGrid.Page {
 
         //处理搜索服务器返回的结果
         private void searchHandleException(ReturenStorage resultobj) {
-            var rs = resultobj;
             // The keyword box is re-enabled on failure and on success alike, because
             // searchKeyWord_TextInput disables it while a search is pending.
             if (resultobj.Result < 0) {

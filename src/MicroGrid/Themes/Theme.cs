@@ -148,12 +148,12 @@ namespace MicroGrid.Themes
 
         #region 实例方法
         /// <summary>
-        /// Copies every public writable property of a onto this instance; here that is BackBrush
+        /// Copies every public writable property of source onto this instance; here that is BackBrush
         /// and TitleBrush. The brush objects are shared, not duplicated.
         /// </summary>
-        public void copy(Theme a)
+        public void copy(Theme source)
         {
-            MemberInfo[] members = a.GetType().GetMembers();
+            MemberInfo[] members = source.GetType().GetMembers();
             foreach (MemberInfo member in members)
             {
                 if (member is PropertyInfo)
@@ -163,7 +163,7 @@ namespace MicroGrid.Themes
                     {
                         // A null index only suits non-indexed properties; a writable indexer would
                         // throw here.
-                        pro.SetValue(this, pro.GetValue(a, null), null);
+                        pro.SetValue(this, pro.GetValue(source, null), null);
                     }
                 }
             }

@@ -95,7 +95,7 @@ namespace MicroGrid.ElvatecBase.DetailSoftBase
                         // 2621440 gives "2.5 MB", 1536 gives "1.5 kB", and 512 gives "512 B". The
                         // ".## " format drops the leading zero and keeps the literal space.
                         double sum = Double.Parse(detailSoft.Element("softsize").Value);
-                        if (sum >= (1048576))
+                        if (sum >= 1048576)
                         {
                             dtlSoft.SoftSize = (sum / 1048576).ToString(".## ") + "MB";
                         }
@@ -124,7 +124,7 @@ namespace MicroGrid.ElvatecBase.DetailSoftBase
                 // This is the same more-pages test as the scroll handler. The tail is added on the
                 // dispatcher while this thread waits, so DownItems is never touched by two threads
                 // at once.
-                if ((CurrentPage) * PageSize < TotalPage)
+                if (CurrentPage * PageSize < TotalPage)
                 {
                     dayRecommentItem tailItem = null;
                     Deployment.Current.Dispatcher.BeginInvoke(() =>

@@ -88,7 +88,7 @@ namespace MicroGrid.ElvatecBase.DetailSoftBase
                     DownItems.Add(dtlSoft);
                 }
                 // Adds the "Tail" row only while CurrentPage * PageSize < TotalPage.
-                if ((CurrentPage) * PageSize < TotalPage)
+                if (CurrentPage * PageSize < TotalPage)
                 {
                     dayRecommentItem tailItem = null;
                     Deployment.Current.Dispatcher.BeginInvoke(() =>
