@@ -12,7 +12,7 @@ using Xunit;
 
 namespace MicroGrid.Tests
 {
-    /// <summary>Jobs 1 to 8: the main page, from App in the stand-in phone.</summary>
+    /// <summary>The main page, from App in the stand-in phone.</summary>
     public class MainPageTests : PhoneTest
     {
         static int SavedSkin()

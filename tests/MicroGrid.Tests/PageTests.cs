@@ -5,7 +5,7 @@ using Xunit;
 
 namespace MicroGrid.Tests
 {
-    /// <summary>Jobs 9 to 16: the pages that MainPage opens, from App in the stand-in phone.</summary>
+    /// <summary>The pages that MainPage opens, from App in the stand-in phone.</summary>
     public class PageTests : PhoneTest
     {
         /// <summary>Opens the details of the n-th app of the daily list.</summary>

@@ -27,7 +27,7 @@ using Xunit;
 namespace MicroGrid.Tests
 {
     /// <summary>
-    /// The calls with no screen behind them (job 17) and the rules that the jobs rest on: the
+    /// The calls with no screen behind them and the rules that the pages rest on: the
     /// parsers, the list merges, the download errors and the addresses. The parsers wait on the
     /// dispatcher, so it runs and they are called from the test's thread.
     /// </summary>
