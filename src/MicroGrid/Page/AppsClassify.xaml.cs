@@ -27,7 +27,7 @@ namespace MicroGrid.Page
         string _classifyName;
         string _classifyId;
         int popNumber = 0;
-        bool isTomstoning = false;
+        bool isShown = false;
         private DetailAppsClassify classifyBase;
         public AppsClassify()
         {
@@ -43,7 +43,7 @@ namespace MicroGrid.Page
         /// <param name="e"></param>
         void AppsClassify_Unloaded(object sender, RoutedEventArgs e)
         {
-            isTomstoning = false;
+            isShown = false;
             popNumber = 0;
             scroollMain.Visibility = Visibility.Collapsed;
         }
@@ -56,7 +56,7 @@ namespace MicroGrid.Page
         {
             appsList.SelectedIndex = -1;
             waitingPop.IsOpen = false;
-            isTomstoning = true;
+            isShown = true;
             if (isNewPage)
             {
                 /*这个标识符 在数组传送过来的时候才是true，如果此时的页面已经被初始化，那么就直接过了；防止重复初始化*/
@@ -122,7 +122,7 @@ namespace MicroGrid.Page
         #region/*popup 标识符，用来当在出现有数据传送过来的时候，如果当前的 页面已经被初始化，那么直接返回。
         private void openPop()
         {
-            if (!isTomstoning)
+            if (!isShown)
             {
                 return;
             }
@@ -144,7 +144,7 @@ namespace MicroGrid.Page
         {
             Deployment.Current.Dispatcher.BeginInvoke(() =>
             {
-                if (!isTomstoning)
+                if (!isShown)
                 {
                     return;
                 }

@@ -34,7 +34,7 @@ namespace MicroGrid.Page
         private string _appId;
 
         private int popNumber = 0;
-        private bool isTomstoning = false;
+        private bool isShown = false;
         private bool pageLoaded = false;
         private PictrueShow _pictrueShowPage;
         private bool _hasPictrueShowOpne = false;
@@ -55,7 +55,7 @@ namespace MicroGrid.Page
         private void DetailSoft_Unloaded(object sender, RoutedEventArgs e)
         {
             this.pageLoaded = false;
-            this.isTomstoning = false;
+            this.isShown = false;
             this.popNumber = 0;
             this.pageLoaded = false;
 
@@ -76,7 +76,7 @@ namespace MicroGrid.Page
         private void DetailSoft_Loaded(object sender, RoutedEventArgs e)
         {
             this.pageLoaded = true;
-            this.isTomstoning = true;
+            this.isShown = true;
             this.popNumber = 0;
             this.waitingPop.IsOpen = false;
 
@@ -426,7 +426,7 @@ namespace MicroGrid.Page
         /// </summary>
         private void openPop()
         {
-            if (!this.isTomstoning)
+            if (!this.isShown)
             {
                 return;
             }
@@ -444,14 +444,14 @@ namespace MicroGrid.Page
 
         /// <summary>
         /// Result handlers call this from download threads, so the count is changed only on the
-        /// dispatcher. It never goes below zero. Once Unloaded has cleared isTomstoning, late
+        /// dispatcher. It never goes below zero. Once Unloaded has cleared isShown, late
         /// results leave the popup alone.
         /// </summary>
         private void shutPop()
         {
             Deployment.Current.Dispatcher.BeginInvoke(() =>
             {
-                if (!this.isTomstoning)
+                if (!this.isShown)
                 {
                     return;
                 }
